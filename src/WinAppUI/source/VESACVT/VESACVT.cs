@@ -5,7 +5,7 @@ namespace Meltenex.VESACVT
 {
     //https://en.wikipedia.org/wiki/Coordinated_Video_Timings#Reduced_blanking
 
-    static class  VESACVT
+    public static class  VESACVT
     {
         // Constant definitions
         private const double def_CLOCK_STEP = 0.25;
@@ -40,7 +40,7 @@ namespace Meltenex.VESACVT
                 STRINGOUT_VERBOSE.WriteLine(n + ": " + name + ": " +  val);
         }
 
-        internal struct TIMINGRESULT
+        public struct TIMINGRESULT
         {
             public int hRes,
                  hRes_fporch,
@@ -137,7 +137,7 @@ namespace Meltenex.VESACVT
                 print_value(9, "[VBI LINES]", vspera);
 
 
-                var vbi__ = (def_RB_V_FPORCH + v_sync_width + def_RB_V_FPORCH);
+                var vbi__ = (def_RB_V_FPORCH + v_sync_width + def_RB_MIN_V_BPORCH);
                 vbi2 = vspera < vbi__ ? vbi__ : vspera;
                 print_value(10, "[Minimum VBI Lines]", vbi__);
                 print_value(10, "[ACT VBI LINES]", vbi2);
@@ -200,7 +200,7 @@ namespace Meltenex.VESACVT
                 step = 16;
             }
 
-            var hfreq_ = 1000 * pixclk / htot;
+            var hfreq_ = 1000 * actpixclk / htot;
             hfreq = hfreq_;
             print_value(step, "[ACT H FREQ]", hfreq);
             step++;
@@ -262,7 +262,7 @@ namespace Meltenex.VESACVT
             return res;
         }
 
-        internal static double CalculatePixelClock(int h_pixels, int v_lines, double left_margin, double right_margin, double top_margin, double bot_margin, double freq, bool interlaced)
+        public static double CalculatePixelClock(int h_pixels, int v_lines, double left_margin, double right_margin, double top_margin, double bot_margin, double freq, bool interlaced)
         {
             double show_interlace = interlaced ? 0.5 : 0;
             double freq_get = freq;
@@ -286,7 +286,7 @@ namespace Meltenex.VESACVT
             { asp = 7; }
             else
             { asp = 10; }
-            var min_v_blank = def_RB_V_FPORCH + asp + def_RB_V_FPORCH;
+            var min_v_blank = def_RB_V_FPORCH + asp + def_RB_MIN_V_BPORCH;
             var vbi = vspera < min_v_blank ? min_v_blank : vspera;
             var vtot = vbi + v_lines_rnded + top_margin + bot_margin + show_interlace;
             var htot = hsize + def_RB_H_BLANK;
