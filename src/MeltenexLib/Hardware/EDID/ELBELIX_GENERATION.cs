@@ -19,6 +19,11 @@ namespace MeltenexLib.Hardware.EDID
         /// </summary>
         internal const string ElbeLix_SecondBlockBase = "02 03 0A F1 41 81 23 0F FF 07 00 00 00 00 00 00 00 00 00 00 00 00 00 48 42 00 00 1E 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 F8 ";
 
+        /// <summary>
+        /// Image size bytes of the first base block's DTD, written into every DTD.
+        /// </summary>
+        private static readonly byte[] base_image_size = MeltenexHexConverter.HexStringToByteArray(ElbeLix_FirstBlockBase)[66..69];
+
         public class E_EDID_AUDIOINFO
         {
             public byte audioFormatCode;
@@ -249,7 +254,7 @@ namespace MeltenexLib.Hardware.EDID
             dtd[9] = (byte)horizontalSync;
             dtd[10] = (byte)((verticalPorch & 0x0F) << 4 | (verticalSync & 0x0F));
             dtd[11] = (byte)(((horizontalPorch >> 8) & 3) << 6 | ((horizontalSync >> 8) & 3) << 4 | ((verticalPorch >> 4) & 3) << 2 | ((verticalSync >> 4) & 3));
-            Array.Copy(MeltenexHexConverter.HexStringToByteArray(ElbeLix_FirstBlockBase), 66, dtd, 12, 3); /// image size of the base block's DTD
+            base_image_size.CopyTo(dtd, 12);
             dtd[15] = (byte)border_RightOrLeft;
             dtd[16] = (byte)border_TopOrBottom;
             dtd[17] = (byte)(interlaced ? 0x9E : 0x1E);
