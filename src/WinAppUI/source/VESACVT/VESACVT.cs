@@ -9,25 +9,25 @@ namespace Meltenex.VESACVT
     {
         // Constant definitions
         private const double def_CLOCK_STEP = 0.25;
-        private const double def_MARGIN_PERCENT = (double)1.8;
-        private const double def_H_SYNC_PER = (double)8.0;
-        private const double def_CELL_GRAN = (double)8.4999;
-        private const double def_CELL_GRAN_RND = (double)8.0;
-        private const double def_MIN_V_BPORCH = (double)3.0;
-        private const double def_MIN_V_BPORCH_RND = (double)3.0;
-        private const double def_M = (double)600.0;
-        private const double def_C = (double)40.0;
-        private const double def_K = (double)128.0;
-        private const double def_J = (double)20.0;
-        private const double def_MIN_VSYNC_BP = (double)550.0;  // Minimum vertical sync + back porch interval (µs).
-        private const double def_H_SYNC_PERCENT = (double)8.0;
-        private const double def_RB_MIN_V_BPORCH = (double)6.0;
-        private const double def_RB_V_FPORCH = (double)3.0;
-        private const double def_RB_MIN_V_BLANK = (double)460.0;
-        private const double def_RB_H_SYNC = (double)32.0;
-        private const double def_RB_H_BLANK = (double)160.0;
-        private const double def_C_PRIME = (double)30.0;
-        private const double def_M_PRIME = (double)300.0;
+        private const double def_MARGIN_PERCENT = 1.8;
+        private const double def_H_SYNC_PER = 8.0;
+        private const double def_CELL_GRAN = 8.4999;
+        private const double def_CELL_GRAN_RND = 8.0;
+        private const double def_MIN_V_BPORCH = 3.0;
+        private const double def_MIN_V_BPORCH_RND = 3.0;
+        private const double def_M = 600.0;
+        private const double def_C = 40.0;
+        private const double def_K = 128.0;
+        private const double def_J = 20.0;
+        private const double def_MIN_VSYNC_BP = 550.0;  // Minimum vertical sync + back porch interval (µs).
+        private const double def_H_SYNC_PERCENT = 8.0;
+        private const double def_RB_MIN_V_BPORCH = 6.0;
+        private const double def_RB_V_FPORCH = 3.0;
+        private const double def_RB_MIN_V_BLANK = 460.0;
+        private const double def_RB_H_SYNC = 32.0;
+        private const double def_RB_H_BLANK = 160.0;
+        private const double def_C_PRIME = 30.0;
+        private const double def_M_PRIME = 300.0;
 
 
         public static Boolean VERBOSE { get; set; } = false;
@@ -81,21 +81,20 @@ namespace Meltenex.VESACVT
             print_value(2, "[H PIXELS RND]", h_pixels_rnded);
 
             string aspect_ratio;
-            double ar_value;
+            double v_sync_width;
 
-            if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * (double)4 / (double)3) / def_CELL_GRAN_RND))
-            { aspect_ratio = "4:3"; ar_value = 4; }
-            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * (double)16 / (double)9) / def_CELL_GRAN_RND))
-            { aspect_ratio = "16:9"; ar_value = 5; }
-            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * (double)16 / (double)10) / def_CELL_GRAN_RND))
-            { aspect_ratio = "16:10"; ar_value = 6; }
-            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * (double)5 / (double)4) / def_CELL_GRAN_RND))
-            { aspect_ratio = "5:4"; ar_value = 7; }
-            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * (double)15 / (double)9) / def_CELL_GRAN_RND))
-            { aspect_ratio = "15:9"; ar_value = 7; }
+            if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * 4.0 / 3) / def_CELL_GRAN_RND))
+            { aspect_ratio = "4:3"; v_sync_width = 4; }
+            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * 16.0 / 9) / def_CELL_GRAN_RND))
+            { aspect_ratio = "16:9"; v_sync_width = 5; }
+            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * 16.0 / 10) / def_CELL_GRAN_RND))
+            { aspect_ratio = "16:10"; v_sync_width = 6; }
+            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * 5.0 / 4) / def_CELL_GRAN_RND))
+            { aspect_ratio = "5:4"; v_sync_width = 7; }
+            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * 15.0 / 9) / def_CELL_GRAN_RND))
+            { aspect_ratio = "15:9"; v_sync_width = 7; }
             else
-            { aspect_ratio = "Custom"; ar_value = (double)10; }
-            double v_sync_width = ar_value;
+            { aspect_ratio = "Custom"; v_sync_width = 10; }
 
             if (VERBOSE)
             {
@@ -103,21 +102,18 @@ namespace Meltenex.VESACVT
                 STRINGOUT_VERBOSE.WriteLine(" 2.5: [V SYNC]                 :" + v_sync_width);
             }
 
-            double ltnum = margins ? Math.Floor(h_pixels_rnded * def_MARGIN_PERCENT / 100 / def_CELL_GRAN_RND) * def_CELL_GRAN_RND : 0;
-            var left_margin_num = ltnum;
-            left_margin = left_margin_num;
-            right_margin = left_margin_num;
-            print_value(3, "[LEFT MARGIN (PIXELS)]", left_margin_num);
-            print_value(3, "[RIGHT MARGIN (PIXELS)]", left_margin_num);
+            left_margin = margins ? Math.Floor(h_pixels_rnded * def_MARGIN_PERCENT / 100 / def_CELL_GRAN_RND) * def_CELL_GRAN_RND : 0;
+            right_margin = left_margin;
+            print_value(3, "[LEFT MARGIN (PIXELS)]", left_margin);
+            print_value(3, "[RIGHT MARGIN (PIXELS)]", right_margin);
 
-            var act_pixels = h_pixels_rnded + left_margin_num + left_margin_num;
+            var act_pixels = h_pixels_rnded + left_margin + right_margin;
             print_value(4, "[TOTAL ACTIVE PIXELS]", act_pixels);
 
-            var v_lines_rnded = interlaced ? Math.Floor((double)v_lines / (double)2) : Math.Floor((double)v_lines);
+            var v_lines_rnded = interlaced ? Math.Floor(v_lines / 2.0) : Math.Floor((double)v_lines);
             print_value(5, "[V LINES RND]", v_lines_rnded);
 
-            var vln = margins ? Math.Floor(def_MARGIN_PERCENT / 100 * v_lines_rnded) : 0;
-            var top_margin_num = vln;
+            var top_margin_num = margins ? Math.Floor(def_MARGIN_PERCENT / 100 * v_lines_rnded) : 0;
             print_value(6, "[TOP MARGIN (LINES)]", top_margin_num);
             print_value(6, "[BOT MARGIN (LINES)]", top_margin_num);
 
@@ -127,31 +123,27 @@ namespace Meltenex.VESACVT
             if (reduced_blank)
             {
                 hblank = def_RB_H_BLANK;
-                hspera = ((((double)1000000 / v_field_rate_rqd) - def_RB_MIN_V_BLANK)) / (v_lines_rnded + 2 * top_margin_num);
+                hspera = (1000000 / v_field_rate_rqd - def_RB_MIN_V_BLANK) / (v_lines_rnded + 2 * top_margin_num);
                 print_value(8, "[H PERIOD EST]", hspera);
 
-                var vspera_ = def_RB_MIN_V_BLANK / hspera;
-                vspera = vspera_;
+                vspera = def_RB_MIN_V_BLANK / hspera;
                 print_value(9, "[Actual VBI LINES]", vspera);
                 vspera = Math.Floor(vspera) + 1;
                 print_value(9, "[VBI LINES]", vspera);
 
 
-                var vbi__ = (def_RB_V_FPORCH + v_sync_width + def_RB_MIN_V_BPORCH);
+                var vbi__ = def_RB_V_FPORCH + v_sync_width + def_RB_MIN_V_BPORCH;
                 vbi2 = vspera < vbi__ ? vbi__ : vspera;
                 print_value(10, "[Minimum VBI Lines]", vbi__);
                 print_value(10, "[ACT VBI LINES]", vbi2);
 
-                var vtot_ = (vbi2 + v_lines_rnded + 2 * top_margin_num + hm);
-                vtot = vtot_;
+                vtot = vbi2 + v_lines_rnded + 2 * top_margin_num + hm;
                 print_value(11, "[TOTAL V LINES]", vtot);
 
-                var htot_ = (act_pixels + def_RB_H_BLANK);
-                htot = htot_;
+                htot = act_pixels + def_RB_H_BLANK;
                 print_value(12, "[TOTAL PIXELS]", htot);
 
-                var pixclk_ = (v_field_rate_rqd * vtot * htot / (double)1000000);
-                pixclk = pixclk_;
+                pixclk = v_field_rate_rqd * vtot * htot / 1000000;
                 print_value(13, "[Non-rounded PIXEL FREQ]", pixclk);
                 actpixclk = def_CLOCK_STEP * Math.Floor(pixclk / def_CLOCK_STEP);
                 print_value(13, "[ACT PIXEL FREQ]", actpixclk);
@@ -159,13 +151,12 @@ namespace Meltenex.VESACVT
             }
             else
             {
-                hspera = (((1 / v_field_rate_rqd - def_MIN_VSYNC_BP / 1000000))
-                    / (v_lines_rnded + (2 * top_margin_num) + def_MIN_V_BPORCH + hm)) * 1000000;
+                hspera = (1 / v_field_rate_rqd - def_MIN_VSYNC_BP / 1000000)
+                    / (v_lines_rnded + 2 * top_margin_num + def_MIN_V_BPORCH + hm) * 1000000;
 
                 print_value(8, "[H PERIOD EST]", hspera);
 
-                var vspera_ = def_MIN_VSYNC_BP / hspera;
-                vspera = vspera_;
+                vspera = def_MIN_VSYNC_BP / hspera;
                 print_value(9, "[Actual V_SYNC_BP]", vspera);
                 vspera = Math.Floor(vspera) + 1;
                 print_value(9, "[Estimated V_SYNC_BP]", vspera);
@@ -174,44 +165,36 @@ namespace Meltenex.VESACVT
 
                 print_value(10, "[Back porch]", vspera - v_sync_width);
 
-                var vtot_ = (v_lines_rnded + 2 * top_margin_num + vspera + hm + def_MIN_V_BPORCH);
-                vtot = vtot_;
+                vtot = v_lines_rnded + 2 * top_margin_num + vspera + hm + def_MIN_V_BPORCH;
                 print_value(11, "[TOTAL V LINES]", vtot);
 
-                var c_prime_ = (def_C_PRIME - ((def_M_PRIME * hspera) / 1000));
-                c_prime = c_prime_;
+                c_prime = def_C_PRIME - def_M_PRIME * hspera / 1000;
                 print_value(12, "[IDEAL DUTY CYCLE]", c_prime);
 
                 var ic = c_prime < def_J ? def_J : c_prime;
 
-                var hblank_ = (Math.Floor(act_pixels * ic / (100 - ic) / (2 * def_CELL_GRAN_RND)) * (2 * def_CELL_GRAN_RND));
-                hblank = hblank_;
+                hblank = Math.Floor(act_pixels * ic / (100 - ic) / (2 * def_CELL_GRAN_RND)) * (2 * def_CELL_GRAN_RND);
 
                 print_value(13, "[H BLANK]", hblank);
-                var htot_ = act_pixels + hblank;
-                htot = htot_;
+                htot = act_pixels + hblank;
                 print_value(14, "[TOTAL PIXELS]", htot);
 
-                var pixclk_ = (htot / hspera);
-                pixclk = pixclk_;
+                pixclk = htot / hspera;
                 print_value(15, "[Non-rounded PIXEL FREQ]", pixclk);
                 actpixclk = def_CLOCK_STEP * Math.Floor(pixclk / def_CLOCK_STEP);
                 print_value(15, "[ACT PIXEL FREQ]", actpixclk);
                 step = 16;
             }
 
-            var hfreq_ = 1000 * actpixclk / htot;
-            hfreq = hfreq_;
+            hfreq = 1000 * actpixclk / htot;
             print_value(step, "[ACT H FREQ]", hfreq);
             step++;
 
-            var vfreq_ = 1000 * hfreq / vtot;
-            vfreq = vfreq_;
+            vfreq = 1000 * hfreq / vtot;
             print_value(step, "[ACT FIELD RATE]", vfreq);
             step++;
 
-            var actfreq_ = interlaced ? vfreq / 2 : vfreq;
-            actfreq = actfreq_;
+            actfreq = interlaced ? vfreq / 2 : vfreq;
             print_value(step, "[ACT FRAME RATE]", actfreq);
 
             hres2 = hblank / 2;
@@ -222,8 +205,7 @@ namespace Meltenex.VESACVT
             { hsyncw = def_RB_H_SYNC; }
             else
             {
-                var hsyncw_ = (Math.Floor(def_H_SYNC_PERCENT / 100 * htot / def_CELL_GRAN_RND) * def_CELL_GRAN_RND);
-                hsyncw = hsyncw_;
+                hsyncw = Math.Floor(def_H_SYNC_PERCENT / 100 * htot / def_CELL_GRAN_RND) * def_CELL_GRAN_RND;
             }
             print_value(21, "[H SYNC RND]", hsyncw);
 
@@ -252,7 +234,7 @@ namespace Meltenex.VESACVT
             res.vTopMargin = top_margin_num;
             res.vBotMargin = top_margin_num;
                                           
-            res.pixelClock = (actpixclk);
+            res.pixelClock = actpixclk;
             res.h_freq = hfreq;
             res.v_freq = freq;
             res.real_v_rate = vfreq;
@@ -265,24 +247,23 @@ namespace Meltenex.VESACVT
         public static double CalculatePixelClock(int h_pixels, int v_lines, double left_margin, double right_margin, double top_margin, double bot_margin, double freq, bool interlaced)
         {
             double show_interlace = interlaced ? 0.5 : 0;
-            double freq_get = freq;
-            double v_lines_rnded = interlaced ? Math.Floor((double)v_lines / (double)2) : Math.Floor((double)v_lines);
-            double v_est = ((1000000 / freq_get - def_RB_MIN_V_BLANK)) / (v_lines_rnded + top_margin + bot_margin);
+            double v_lines_rnded = interlaced ? Math.Floor(v_lines / 2.0) : Math.Floor((double)v_lines);
+            double v_est = (1000000 / freq - def_RB_MIN_V_BLANK) / (v_lines_rnded + top_margin + bot_margin);
             var vspera = def_RB_MIN_V_BLANK / v_est;
             vspera = Math.Floor(vspera) + 1;
             var hsize = h_pixels + left_margin + right_margin;
             // ASPECT RATIO
             int asp = 0;
             var h_pixels_rnded = Math.Floor(h_pixels / def_CELL_GRAN_RND) * def_CELL_GRAN_RND;
-            if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * (double)4 / (double)3) / def_CELL_GRAN_RND))
+            if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * 4.0 / 3) / def_CELL_GRAN_RND))
             { asp = 4; }
-            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * (double)16 / (double)9) / def_CELL_GRAN_RND))
+            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * 16.0 / 9) / def_CELL_GRAN_RND))
             { asp = 5; }
-            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * (double)16 / (double)10) / def_CELL_GRAN_RND))
+            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * 16.0 / 10) / def_CELL_GRAN_RND))
             { asp = 6; }
-            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * (double)5 / (double)4) / def_CELL_GRAN_RND))
+            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * 5.0 / 4) / def_CELL_GRAN_RND))
             { asp = 7; }
-            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * (double)15 / (double)9) / def_CELL_GRAN_RND))
+            else if (h_pixels_rnded == def_CELL_GRAN_RND * Math.Floor((v_lines * 15.0 / 9) / def_CELL_GRAN_RND))
             { asp = 7; }
             else
             { asp = 10; }
@@ -290,7 +271,7 @@ namespace Meltenex.VESACVT
             var vbi = vspera < min_v_blank ? min_v_blank : vspera;
             var vtot = vbi + v_lines_rnded + top_margin + bot_margin + show_interlace;
             var htot = hsize + def_RB_H_BLANK;
-            var pixclk = freq_get * vtot * htot / (double)1000000;
+            var pixclk = freq * vtot * htot / 1000000;
             pixclk = def_CLOCK_STEP * Math.Floor(pixclk / def_CLOCK_STEP);
             return pixclk;
         }
