@@ -68,8 +68,8 @@ namespace Meltenex.VESACVT
         {
             STRINGOUT_VERBOSE.Flush();
             double c_prime;
-            double hspera;
-            double hres2, hres3, hblank, htot, hsyncw, vspera, vbi2, vtot, vres2;
+            double h_period_est;
+            double h_back_porch, h_front_porch, hblank, htot, hsyncw, vspera, act_vbi_lines, vtot, v_front_porch;
             double pixclk, actpixclk, hfreq, vfreq, actfreq;
             double left_margin, right_margin;
             int step;
@@ -117,27 +117,27 @@ namespace Meltenex.VESACVT
             print_value(6, "[TOP MARGIN (LINES)]", top_margin_num);
             print_value(6, "[BOT MARGIN (LINES)]", top_margin_num);
 
-            var hm = interlaced ? .5 : 0;
-            print_value(7, "[INTERLACE]", hm);
+            var interlace = interlaced ? .5 : 0;
+            print_value(7, "[INTERLACE]", interlace);
 
             if (reduced_blank)
             {
                 hblank = def_RB_H_BLANK;
-                hspera = (1000000 / v_field_rate_rqd - def_RB_MIN_V_BLANK) / (v_lines_rnded + 2 * top_margin_num);
-                print_value(8, "[H PERIOD EST]", hspera);
+                h_period_est = (1000000 / v_field_rate_rqd - def_RB_MIN_V_BLANK) / (v_lines_rnded + 2 * top_margin_num);
+                print_value(8, "[H PERIOD EST]", h_period_est);
 
-                vspera = def_RB_MIN_V_BLANK / hspera;
+                vspera = def_RB_MIN_V_BLANK / h_period_est;
                 print_value(9, "[Actual VBI LINES]", vspera);
                 vspera = Math.Floor(vspera) + 1;
                 print_value(9, "[VBI LINES]", vspera);
 
 
-                var vbi__ = def_RB_V_FPORCH + v_sync_width + def_RB_MIN_V_BPORCH;
-                vbi2 = vspera < vbi__ ? vbi__ : vspera;
-                print_value(10, "[Minimum VBI Lines]", vbi__);
-                print_value(10, "[ACT VBI LINES]", vbi2);
+                var min_vbi_lines = def_RB_V_FPORCH + v_sync_width + def_RB_MIN_V_BPORCH;
+                act_vbi_lines = vspera < min_vbi_lines ? min_vbi_lines : vspera;
+                print_value(10, "[Minimum VBI Lines]", min_vbi_lines);
+                print_value(10, "[ACT VBI LINES]", act_vbi_lines);
 
-                vtot = vbi2 + v_lines_rnded + 2 * top_margin_num + hm;
+                vtot = act_vbi_lines + v_lines_rnded + 2 * top_margin_num + interlace;
                 print_value(11, "[TOTAL V LINES]", vtot);
 
                 htot = act_pixels + def_RB_H_BLANK;
@@ -151,12 +151,12 @@ namespace Meltenex.VESACVT
             }
             else
             {
-                hspera = (1 / v_field_rate_rqd - def_MIN_VSYNC_BP / 1000000)
-                    / (v_lines_rnded + 2 * top_margin_num + def_MIN_V_BPORCH + hm) * 1000000;
+                h_period_est = (1 / v_field_rate_rqd - def_MIN_VSYNC_BP / 1000000)
+                    / (v_lines_rnded + 2 * top_margin_num + def_MIN_V_BPORCH + interlace) * 1000000;
 
-                print_value(8, "[H PERIOD EST]", hspera);
+                print_value(8, "[H PERIOD EST]", h_period_est);
 
-                vspera = def_MIN_VSYNC_BP / hspera;
+                vspera = def_MIN_VSYNC_BP / h_period_est;
                 print_value(9, "[Actual V_SYNC_BP]", vspera);
                 vspera = Math.Floor(vspera) + 1;
                 print_value(9, "[Estimated V_SYNC_BP]", vspera);
@@ -165,21 +165,21 @@ namespace Meltenex.VESACVT
 
                 print_value(10, "[Back porch]", vspera - v_sync_width);
 
-                vtot = v_lines_rnded + 2 * top_margin_num + vspera + hm + def_MIN_V_BPORCH;
+                vtot = v_lines_rnded + 2 * top_margin_num + vspera + interlace + def_MIN_V_BPORCH;
                 print_value(11, "[TOTAL V LINES]", vtot);
 
-                c_prime = def_C_PRIME - def_M_PRIME * hspera / 1000;
+                c_prime = def_C_PRIME - def_M_PRIME * h_period_est / 1000;
                 print_value(12, "[IDEAL DUTY CYCLE]", c_prime);
 
-                var ic = c_prime < def_J ? def_J : c_prime;
+                var duty_cycle = c_prime < def_J ? def_J : c_prime;
 
-                hblank = Math.Floor(act_pixels * ic / (100 - ic) / (2 * def_CELL_GRAN_RND)) * (2 * def_CELL_GRAN_RND);
+                hblank = Math.Floor(act_pixels * duty_cycle / (100 - duty_cycle) / (2 * def_CELL_GRAN_RND)) * (2 * def_CELL_GRAN_RND);
 
                 print_value(13, "[H BLANK]", hblank);
                 htot = act_pixels + hblank;
                 print_value(14, "[TOTAL PIXELS]", htot);
 
-                pixclk = htot / hspera;
+                pixclk = htot / h_period_est;
                 print_value(15, "[Non-rounded PIXEL FREQ]", pixclk);
                 actpixclk = def_CLOCK_STEP * Math.Floor(pixclk / def_CLOCK_STEP);
                 print_value(15, "[ACT PIXEL FREQ]", actpixclk);
@@ -197,8 +197,8 @@ namespace Meltenex.VESACVT
             actfreq = interlaced ? vfreq / 2 : vfreq;
             print_value(step, "[ACT FRAME RATE]", actfreq);
 
-            hres2 = hblank / 2;
-            print_value(20, "[H BACK PORCH]", hres2);
+            h_back_porch = hblank / 2;
+            print_value(20, "[H BACK PORCH]", h_back_porch);
 
 
             if (reduced_blank)
@@ -209,26 +209,26 @@ namespace Meltenex.VESACVT
             }
             print_value(21, "[H SYNC RND]", hsyncw);
 
-            hres3 = hblank - hres2 - hsyncw;
-            print_value(22, "[H FRONT PORCH]", hres3);
+            h_front_porch = hblank - h_back_porch - hsyncw;
+            print_value(22, "[H FRONT PORCH]", h_front_porch);
 
-            vres2 = reduced_blank ? def_RB_V_FPORCH : def_MIN_V_BPORCH;
-            print_value(23, "[V FRONT PORCH]", vres2);
+            v_front_porch = reduced_blank ? def_RB_V_FPORCH : def_MIN_V_BPORCH;
+            print_value(23, "[V FRONT PORCH]", v_front_porch);
 
             TIMINGRESULT res = new TIMINGRESULT();
             res.hRes = (int)h_pixels_rnded;
-            res.hRes_fporch = (int)(h_pixels_rnded + hres3);
-            res.hFrontPorch = hres3;
-            res.hRes_fPorch_sync = (int)(h_pixels_rnded + hres3 + hsyncw);
+            res.hRes_fporch = (int)(h_pixels_rnded + h_front_porch);
+            res.hFrontPorch = h_front_porch;
+            res.hRes_fPorch_sync = (int)(h_pixels_rnded + h_front_porch + hsyncw);
             res.hSyncWidth = hsyncw;
             res.hTotal = (int)htot;
             res.hRightMargin = right_margin;
             res.hLeftMargin = left_margin;
 
             res.vRes = (int)v_lines_rnded;
-            res.vRes_fPorch = (int)(v_lines_rnded + vres2);
-            res.vFrontPorch = vres2;
-            res.vRes_fPorch_sync = (int)(v_lines_rnded + vres2 + v_sync_width);
+            res.vRes_fPorch = (int)(v_lines_rnded + v_front_porch);
+            res.vFrontPorch = v_front_porch;
+            res.vRes_fPorch_sync = (int)(v_lines_rnded + v_front_porch + v_sync_width);
             res.vSyncWidth = v_sync_width;
             res.vTotal = (int)vtot;
             res.vTopMargin = top_margin_num;
@@ -246,12 +246,12 @@ namespace Meltenex.VESACVT
 
         public static double CalculatePixelClock(int h_pixels, int v_lines, double left_margin, double right_margin, double top_margin, double bot_margin, double freq, bool interlaced)
         {
-            double show_interlace = interlaced ? 0.5 : 0;
+            double interlace = interlaced ? 0.5 : 0;
             double v_lines_rnded = interlaced ? Math.Floor(v_lines / 2.0) : Math.Floor((double)v_lines);
-            double v_est = (1000000 / freq - def_RB_MIN_V_BLANK) / (v_lines_rnded + top_margin + bot_margin);
-            var vspera = def_RB_MIN_V_BLANK / v_est;
-            vspera = Math.Floor(vspera) + 1;
-            var hsize = h_pixels + left_margin + right_margin;
+            double h_period_est = (1000000 / freq - def_RB_MIN_V_BLANK) / (v_lines_rnded + top_margin + bot_margin);
+            var vbi_lines = def_RB_MIN_V_BLANK / h_period_est;
+            vbi_lines = Math.Floor(vbi_lines) + 1;
+            var act_pixels = h_pixels + left_margin + right_margin;
             // ASPECT RATIO
             int asp = 0;
             var h_pixels_rnded = Math.Floor(h_pixels / def_CELL_GRAN_RND) * def_CELL_GRAN_RND;
@@ -267,10 +267,10 @@ namespace Meltenex.VESACVT
             { asp = 7; }
             else
             { asp = 10; }
-            var min_v_blank = def_RB_V_FPORCH + asp + def_RB_MIN_V_BPORCH;
-            var vbi = vspera < min_v_blank ? min_v_blank : vspera;
-            var vtot = vbi + v_lines_rnded + top_margin + bot_margin + show_interlace;
-            var htot = hsize + def_RB_H_BLANK;
+            var min_vbi_lines = def_RB_V_FPORCH + asp + def_RB_MIN_V_BPORCH;
+            var act_vbi_lines = vbi_lines < min_vbi_lines ? min_vbi_lines : vbi_lines;
+            var vtot = act_vbi_lines + v_lines_rnded + top_margin + bot_margin + interlace;
+            var htot = act_pixels + def_RB_H_BLANK;
             var pixclk = freq * vtot * htot / 1000000;
             pixclk = def_CLOCK_STEP * Math.Floor(pixclk / def_CLOCK_STEP);
             return pixclk;
