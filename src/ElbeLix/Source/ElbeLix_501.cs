@@ -655,9 +655,9 @@ namespace ElbeLix
 
             try
             {
-                byte[] start_bootloader = new byte[2] { 0x31, 0x30 };
+                byte[] hot_plug_cmd = new byte[2] { 0x31, 0x30 };
                 ///cmd to hot plug
-                vtf_501_serial_port.Write(start_bootloader, 0, 2);
+                vtf_501_serial_port.Write(hot_plug_cmd, 0, 2);
                 return ElbeLix_ReturnCode.ElbeLix_OK;
             }
             catch (Exception ex)
@@ -700,8 +700,7 @@ namespace ElbeLix
 
             try
             {
-                byte[] i2c_data1 = null;
-                i2c_data1 = new byte[35];
+                byte[] i2c_data1 = new byte[35];
 
 
                 int data_loop_count = 0;
@@ -719,8 +718,7 @@ namespace ElbeLix
                     vtf_501_serial_port.Write(i2c_data1, 0, 35);
                 }
 
-                byte[] i2c_data2 = null;
-                i2c_data2 = new byte[35];
+                byte[] i2c_data2 = new byte[35];
 
                 for (int first_loop = 0; first_loop < 128; first_loop += 32)
                 {
@@ -826,7 +824,7 @@ namespace ElbeLix
         #region EDID Generation Functions
 
         ///<summary>
-        /// Creates an EDID first block 128 bytes array with a timing specified by <see cref="Meltenex_DTD.VIC_NUMBER_LIST"/>.
+        /// Creates an EDID first block 128 bytes array with a timing specified by <see cref="ElbeLix_EDID_GetVICInfo"/>.
         ///</summary>
         ///<param name="referenceVIC">Target video VIC code.</param>
         ///<param name="colorDepth">Target Color Depth (6, 8, 10, 12, 14 or 16) for the EDID to advertise on the sink.</param>
@@ -883,7 +881,7 @@ namespace ElbeLix
         }
 
         ///<summary>
-        /// Creates an EDID full 256 bytes array with a timing specified by <see cref="Meltenex_DTD.VIC_NUMBER_LIST"/>.
+        /// Creates an EDID full 256 bytes array with a timing specified by <see cref="ElbeLix_EDID_GetVICInfo"/>.
         ///</summary>
         ///<param name="vic_code">Target video VIC code.</param>
         ///<param name="colorDepth">Target Color Depth (6, 8, 10, 12, 14 or 16) for the EDID to advertise on the sink.</param>
@@ -895,7 +893,7 @@ namespace ElbeLix
         }
 
         ///<summary>
-        /// Creates an EDID second block 128 bytes array with a timing specified by <see cref="Meltenex_DTD.VIC_NUMBER_LIST"/>.
+        /// Creates an EDID second block 128 bytes array with a timing specified by <see cref="ElbeLix_EDID_GetVICInfo"/>.
         ///</summary>
         ///<param name="referenceVIC">Target video VIC code.</param>
         ///<param name="colorDepth">Target Color Depth (6, 8, 10, 12, 14 or 16) for the EDID to advertise on the sink.</param>
@@ -970,7 +968,7 @@ namespace ElbeLix
                 };
             }
 
-            public byte audioFormatCode = 4; // 0 - 0000: refer to stream headerrmal1; 1 - 0001: L-PCM; 2 - 0010: AC-3; 3 - 0011: MPEG-1; 4 - 0100: MP3; 5 - 0101: MPEG-2; 6 - 0110: AAC; 7 - 0111: DST; 8 - 1000: ATRAC; 9 - 1001: OBA; 10 - 1010: E-AC-3; 11 - 1011: DTS-HD; 12 - 1100: MAT; 13 - 1101: Reserved; 14 - 1110: Reserved; 15 - 1111: Reserved
+            public byte audioFormatCode = 4; // 0 - 0000: refer to stream header; 1 - 0001: L-PCM; 2 - 0010: AC-3; 3 - 0011: MPEG-1; 4 - 0100: MP3; 5 - 0101: MPEG-2; 6 - 0110: AAC; 7 - 0111: DST; 8 - 1000: ATRAC; 9 - 1001: OBA; 10 - 1010: E-AC-3; 11 - 1011: DTS-HD; 12 - 1100: MAT; 13 - 1101: Reserved; 14 - 1110: Reserved; 15 - 1111: Reserved
             public byte numChannels = 2; // Bits 0:2 - "Max number of channels - 1" such that a value of 0 indicates 1 channel and a value of 7 indicates 8
             public bool _192khz = true; // Supports 192khz
             public bool _176khz = true; // Supports 176.4khz
